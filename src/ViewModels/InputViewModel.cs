@@ -25,7 +25,7 @@ namespace ImmunoTox.ViewModels {
         public List<Immunotherapy> Immunotherapies { get; }
         public ObservableCollection<string> Cancers { get; }
         public ObservableCollection<string> Therapies { get; }
-        public ObservableCollection<SelectedLab> SelectedLabs { get; }
+        public ObservableCollection<Lab> SelectedLabs { get; }
 
         public bool IsLab {
             get => isLab;
@@ -42,7 +42,7 @@ namespace ImmunoTox.ViewModels {
             Cancers = new ObservableCollection<string>();
             Therapies = new ObservableCollection<string>();
             m_DrugCancers = new Dictionary<string, List<string>>();
-            SelectedLabs = new ObservableCollection<SelectedLab>();
+            SelectedLabs = new ObservableCollection<Lab>();
         }
 
         /// <summary>
