@@ -46,6 +46,7 @@ namespace ImmunoTox.Views
 
         void TapGestureRecognizer_Tapped(System.Object sender, System.EventArgs e)
         {
+            MonitorPatientsClicked(sender, e);
         }
     }
 }
