@@ -37,6 +37,12 @@ namespace Phone {
                     _PlatformReady = true;
                 }
                 phone.App = new App();
+                // A renderer ends each scroll that the app asks for.
+                phone.App.DescendantAdded += (sender, e) => {
+                    if (e.Element is ScrollView scroll) {
+                        scroll.ScrollToRequested += (s, args) => ((IScrollViewController)s).SendScrollFinished();
+                    }
+                };
                 phone.App.SendStart();
             });
             return phone;

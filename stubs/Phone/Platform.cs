@@ -14,12 +14,15 @@ using Xamarin.Forms.Internals;
 
 namespace Phone {
     /// <summary>
-    /// The phone's UI thread: awaits come back to it, and it runs until nothing has arrived for a
-    /// while. An exception that reaches it is what crashes an app on a phone: it is kept and shown.
+    /// The phone's UI thread: awaits come back to it, and it runs until its queue is empty and the
+    /// app's event handlers (async void, which tell it when they start and end) have all finished.
+    /// An exception that reaches it is what crashes an app on a phone: it is kept and shown.
     /// </summary>
     class MainLoop : SynchronizationContext {
-        const int QuietMilliseconds = 600;
+        const int QuietMilliseconds = 20;
+        const int LongestWaitMilliseconds = 5000;
         readonly BlockingCollection<Action> _Work = new BlockingCollection<Action>();
+        int _Running;
 
         public static readonly MainLoop Instance = new MainLoop();
         public readonly List<string> Crashes = new List<string>();
@@ -29,11 +32,21 @@ namespace Phone {
 
         public void Post(Action action) => _Work.Add(action);
 
+        public override void OperationStarted() => Interlocked.Increment(ref _Running);
+
+        public override void OperationCompleted() => Interlocked.Decrement(ref _Running);
+
         public void Run(Action action) {
             var caller = Current;
             SetSynchronizationContext(this);
             _Work.Add(action);
-            while (_Work.TryTake(out var work, QuietMilliseconds)) {
+            var waited = 0;
+            while (_Running > 0 && waited < LongestWaitMilliseconds || _Work.Count > 0) {
+                if (!_Work.TryTake(out var work, QuietMilliseconds)) {
+                    waited += QuietMilliseconds;
+                    continue;
+                }
+                waited = 0;
                 try {
                     work();
                     AfterWork?.Invoke();
