@@ -148,16 +148,16 @@ namespace ImmunoTox.Views
 
                 // A bound of 0 means that side is unbounded, so a computed bound that lands on
                 // exactly 0 is treated as no limit; the lab value must be strictly greater than
-                // the lower bound to count.
+                // the lower bound and at most the upper bound to count.
                 if (lower != 0 && !(lab.Value > lower))
                 {
                     // We haven't hit the threashhold of the lower bound, ignore
                     continue;
                 }
 
-                if (upper != 0 && !(lab.Value < upper))
+                if (upper != 0 && !(lab.Value <= upper))
                 {
-                    // We've hit the threashhold of the upper bound, ignore
+                    // We've passed the upper bound, ignore
                     continue;
                 }
 
