@@ -17,7 +17,7 @@ namespace ImmunoTox.Providers {
                 // The address is escaped because it travels in the query string, and it is also
                 // sent as the body.
                 var response = await _Client.PostAsync(
-                    $"https://sendemail.example/api/SendEmail?code=<FUNCTION_KEY>&email={System.Uri.EscapeDataString(email)}",
+                    $"{Constants.SendEmailUrl}&email={System.Uri.EscapeDataString(email)}",
                     content);
 
                 var result = "Email Sent!" == await response.Content.ReadAsStringAsync();

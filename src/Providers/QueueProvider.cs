@@ -55,7 +55,7 @@ namespace ImmunoTox.Providers {
 
             try {
                 var response = await _Client.PostAsync(
-                    "https://loguseractions.example/api/LogUserAction?code=<FUNCTION_KEY>",
+                    Constants.LogUserActionUrl,
                     content);
 
                 // The body is read but not used; the HTTP status is not checked.

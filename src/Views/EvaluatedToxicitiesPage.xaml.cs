@@ -61,6 +61,7 @@ namespace ImmunoTox.Views
                 _Loader.IsVisible = false;
                 _ListDisplay.IsVisible = true;
 
+                QueueProvider.LogEvaluate(selectedDrug?.GenericName, selectedCancer);
                 return;
             }
 
