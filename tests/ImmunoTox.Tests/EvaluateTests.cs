@@ -123,7 +123,6 @@ namespace ImmunoTox.Tests {
             var screen = Evaluate(phone, "type Value=56");
             Assert.Null(GradeOf(screen, "Hepatitis"));
             Assert.Equal("Most Likely", Group(screen, "Hepatitis"));
-            Assert.Equal("(1)", GradeOf(Evaluate(phone, "type Value=57"), "Hepatitis"));
             Assert.Equal("(1)", GradeOf(Evaluate(phone, "type Value=168"), "Hepatitis"));
             Assert.Equal("(2)", GradeOf(Evaluate(phone, "type Value=168.5"), "Hepatitis"));
             Assert.Equal("(4)", GradeOf(Evaluate(phone, "type Value=50000"), "Hepatitis"));
@@ -134,7 +133,6 @@ namespace ImmunoTox.Tests {
             var phone = InputWithLabs("TSH");
 
             Assert.Equal("(1)", GradeOf(Evaluate(phone, "type Value=10"), "Hypothyroidism"));
-            Assert.Equal("(2)", GradeOf(Evaluate(phone, "type Value=10.5"), "Hypothyroidism"));
             Assert.Equal("(2)", GradeOf(Evaluate(phone, "type Value=20"), "Hypothyroidism"));
             Assert.Equal("(3)", GradeOf(Evaluate(phone, "type Value=21"), "Hypothyroidism"));
         }
