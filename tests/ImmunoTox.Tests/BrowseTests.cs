@@ -9,7 +9,7 @@ namespace ImmunoTox.Tests {
             "Pruritus ", "Endocrine", "Hypothyroidism ", "Renal", "Nephritis "
         };
 
-        static string[] Lines(string screen) => screen.Split('\n').Select(l => l.TrimEnd('\r')).ToArray();
+        static string[] Lines(string screen) => Start.Lines(screen);
 
         /// <summary>
         /// The list rows, each shortened to the first of the expected names it starts with.

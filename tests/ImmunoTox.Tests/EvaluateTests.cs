@@ -5,7 +5,7 @@ using Xunit;
 
 namespace ImmunoTox.Tests {
     public class EvaluateTests {
-        static string[] Lines(string screen) => screen.Split('\n').Select(l => l.TrimEnd('\r')).ToArray();
+        static string[] Lines(string screen) => Start.Lines(screen);
 
         /// <summary>
         /// The grade header shown under a result, such as "(2)", or null when it shows none.

@@ -31,18 +31,11 @@ namespace ImmunoTox.Tests {
             return new Server(url, folder);
         }
 
-        static string[] Highlighted(Phone.Phone phone) {
-            var menu = ((FlyoutPage)phone.App.MainPage).Flyout;
-            var accent = (Color)Application.Current.Resources["AccentColor"];
-            return new[] { "FrameHome", "FrameToxicities", "FrameAbbreviations", "FrameAbout", "FrameMonitor" }
-                .Where(f => menu.FindByName<Frame>(f).BackgroundColor == accent).ToArray();
-        }
-
         [Fact]
         public void SignUpSendsTheAddressAndCloseGoesHome() {
             var phone = Start.Fresh();
             phone.Run("tap Rō Symptom Monitoring App");
-            Assert.Equal(new[] { "FrameMonitor" }, Highlighted(phone));
+            Assert.Equal(new[] { "FrameMonitor" }, Start.Highlighted(phone));
 
             Assert.Contains("[Sign Up] (off)", phone.Run("type Your email=nurse@clinic"));
             Assert.Contains("[Sign Up] (off)", phone.Run("type Your email=nurse.clinic.example"));
@@ -55,7 +48,7 @@ namespace ImmunoTox.Tests {
             screen = phone.Run("tap Close");
             Assert.StartsWith("== IO Tox Management ==", screen);
             Assert.Contains("[Tap here to get started]", screen);
-            Assert.Equal(new[] { "FrameHome" }, Highlighted(phone));
+            Assert.Equal(new[] { "FrameHome" }, Start.Highlighted(phone));
         }
 
         [Fact]

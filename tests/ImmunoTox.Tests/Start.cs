@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using ImmunoTox.Providers;
+using Xamarin.Forms;
 
 namespace ImmunoTox.Tests {
     /// <summary>
@@ -17,6 +19,18 @@ namespace ImmunoTox.Tests {
             ToxicityProvider._Disorders = null;
             ToxicityProvider._Toxicities = null;
             return Phone.Phone.Start();
+        }
+
+        public static string[] Lines(string screen) => screen.Split('\n').Select(l => l.TrimEnd('\r')).ToArray();
+
+        /// <summary>
+        /// The menu's frames that have the accent colour.
+        /// </summary>
+        public static string[] Highlighted(Phone.Phone phone) {
+            var menu = ((FlyoutPage)phone.App.MainPage).Flyout;
+            var accent = (Color)Application.Current.Resources["AccentColor"];
+            return new[] { "FrameHome", "FrameToxicities", "FrameAbbreviations", "FrameAbout", "FrameMonitor" }
+                .Where(f => menu.FindByName<Frame>(f).BackgroundColor == accent).ToArray();
         }
     }
 }

@@ -26,17 +26,13 @@ namespace ImmunoTox.Tests {
                 ("For your patients", "Please provide your email to get started", "FrameMonitor"),
                 ("Home", "== IO Tox Management ==", "FrameHome")
             };
-            var menu = ((FlyoutPage)phone.App.MainPage).Flyout;
-            var accent = (Color)Application.Current.Resources["AccentColor"];
-
             foreach (var (item, shows, frame) in cases) {
                 Assert.Contains("== Menu ==", phone.Run("menu"));
                 var screen = phone.Run($"tap {item}");
 
                 Assert.Contains(shows, screen);
                 Assert.DoesNotContain("== Menu ==", screen);
-                var highlighted = cases.Select(c => c.Item3).Where(f => menu.FindByName<Frame>(f).BackgroundColor == accent);
-                Assert.Equal(new[] { frame }, highlighted);
+                Assert.Equal(new[] { frame }, Start.Highlighted(phone));
             }
         }
 
