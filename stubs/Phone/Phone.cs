@@ -287,7 +287,11 @@ namespace Phone {
         Action Pick(string title, string item) {
             var picker = _Items.Select(i => i.Element).OfType<Picker>().FirstOrDefault(p => p.Title == title)
                 ?? throw new ArgumentException($"no picker \"{title}\"");
-            return () => picker.SelectedIndex = picker.Items.IndexOf(item);
+            var index = picker.Items.IndexOf(item);
+            if (index < 0) {
+                throw new ArgumentException($"\"{item}\" is not in \"{title}\": {string.Join(", ", picker.Items)}");
+            }
+            return () => picker.SelectedIndex = index;
         }
     }
 }
