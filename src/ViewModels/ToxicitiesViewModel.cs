@@ -79,7 +79,9 @@ namespace ImmunoTox.ViewModels {
                     }
                 }                
             }
-            catch (Exception) { } 
+            catch (Exception e) {
+                Console.WriteLine(e.Message);
+            }
             finally {
                 IsBusy = false;
             }

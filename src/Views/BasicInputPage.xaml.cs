@@ -36,8 +36,8 @@ namespace ImmunoTox.Views
         {
             var picker = (Picker)sender;
             var drug = picker.Items[picker.SelectedIndex];
-            // Matched by prefix because the picker entry text starts with the generic name.
-            _SelectedDrug = _ViewModel.Immunotherapies.FirstOrDefault(i => drug.StartsWith(i.GenericName));
+            // The picker's entries are built in the same order as Immunotherapies.
+            _SelectedDrug = _ViewModel.Immunotherapies[picker.SelectedIndex];
             // A new drug makes the old cancer choice invalid, so it is cleared before the cancer
             // list is rebuilt.
             _SelectedCancer = null;

@@ -40,9 +40,9 @@ public partial class LabsPickerPage : ContentPage
     protected override async void OnAppearing()
     {
         base.OnAppearing();
-        // The XAML placeholder is the only child until the load finishes, so more than one child
-        // means the rows were already built on an earlier appearance.
-        if (_LabList.Children.Count > 1)
+        // The XAML placeholder label is the first child until the load finishes, so any other
+        // first child, or none, means the rows were already built on an earlier appearance.
+        if (_LabList.Children.FirstOrDefault() is not Label)
         {
             return;
         }
@@ -115,8 +115,8 @@ public partial class LabsPickerPage : ContentPage
             view.GestureRecognizers.Add(singleTapRecognizer);
         }
 
-        // The placeholder is removed last, after the rows are added, so the guard count above
-        // stays correct.
+        // The placeholder is removed last, after the rows are added, so the guard above stays
+        // correct.
         _LabList.Children.RemoveAt(0);
     }
 

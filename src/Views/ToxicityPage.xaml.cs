@@ -31,15 +31,15 @@ namespace ImmunoTox.Views
                 using (var provider = new ToxicityProvider())
                 {
                     var grades = await provider.GetGradesForToxicity(viewModel.Id);
-                    // Grades are cleared before refilling, but work-ups and considerations are
-                    // only appended, so this block must not run twice for a model that already
-                    // holds them.
+                    // Grades and work-ups are cleared before refilling, since this block runs
+                    // again for a model whose considerations are still empty.
                     viewModel.Grades.Clear();
                     foreach (var grade in grades)
                     {
                         viewModel.Grades.Add(grade);
                     }
                     var dwups = await provider.GetWorkUpsForToxicity(viewModel.Id);
+                    viewModel.DiagnosticWorkUps.Clear();
                     foreach (var dwup in dwups)
                     {
                         viewModel.DiagnosticWorkUps.Add(dwup);

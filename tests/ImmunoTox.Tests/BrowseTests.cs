@@ -60,6 +60,20 @@ namespace ImmunoTox.Tests {
         }
 
         [Fact]
+        public void AToxicityWithNoConsiderationsShowsItsWorkUpsOnceWhenOpenedAgain() {
+            var phone = Start.Fresh();
+            using (var db = new SQLite.SQLiteConnection(Constants.DatabasePath)) {
+                var hepatitis = db.Table<Models.Toxicity>().First(t => t.Name == "Hepatitis").Id;
+                db.Table<Models.AdditionalConsideration>().Delete(c => c.ToxicityId == hepatitis);
+            }
+            phone.Run("tap Browse Toxicities");
+            phone.Run("tap Hepatitis");
+            phone.Run("back");
+
+            Assert.Single(Lines(phone.Run("tap Hepatitis")), "Rule out other causes:");
+        }
+
+        [Fact]
         public void GradingShowsTheNoteTheHeadersAndExpandsManagements() {
             var phone = Start.Fresh();
             phone.Run("tap Browse Toxicities");

@@ -67,6 +67,36 @@ namespace ImmunoTox.Tests {
         }
 
         [Fact]
+        public void ADrugIsTheOnePickedWhenAnotherSharesItsGenericName() {
+            var phone = Start.Fresh();
+            using (var db = new SQLite.SQLiteConnection(Constants.DatabasePath)) {
+                db.Insert(new Models.Immunotherapy { Id = 5, GenericName = "Nivolumab", BrandName = "Opdivo Qvantig" });
+                db.Insert(new Models.ImmunotherapyCancer { Id = 11, ImmunotherapyId = 5, IOCancerTypeId = 1 });
+            }
+            phone.Run("tap Evaluate Toxicity");
+            phone.Run("pick Select a drug=Nivolumab (Opdivo Qvantig)");
+            phone.Run("pick Select a cancer=Melanoma");
+
+            Assert.Contains("Nivolumab (Opdivo Qvantig)", Lines(phone.Run("tap Evaluate")));
+        }
+
+        [Fact]
+        public void SelectLabsOpensAgainWhenTheDataHoldsOneLab() {
+            var phone = Start.Fresh();
+            using (var db = new SQLite.SQLiteConnection(Constants.DatabasePath)) {
+                db.Table<Models.Lab>().Delete(l => l.Mnemonic != "ALT");
+            }
+            phone.Run("tap Evaluate Toxicity");
+            phone.Run("tap Select Labs");
+            phone.Run("tap ALT (");
+            phone.Run("back");
+
+            var screen = phone.Run("tap Select Labs");
+            Assert.DoesNotContain("CRASH", screen);
+            Assert.Contains("[x] ALT (Alanine aminotransferase)", screen);
+        }
+
+        [Fact]
         public void EvaluateWithLabsRanksTheLikelyToxicitiesAndOpensThemOnTheirGrade() {
             var phone = InputWithLabs("ALT", "CREAT", "TSH");
             var lines = Lines(phone.Screen);
