@@ -20,9 +20,7 @@ namespace ImmunoTox.Providers {
                     $"{Constants.SendEmailUrl}&email={System.Uri.EscapeDataString(email)}",
                     content);
 
-                var result = "Email Sent!" == await response.Content.ReadAsStringAsync();
-
-                return result;
+                return "Email Sent!" == await response.Content.ReadAsStringAsync();
             }
             catch (System.Exception e) {
                 System.Console.WriteLine(e.Message);

@@ -59,7 +59,7 @@ namespace ImmunoTox.Providers {
                     content);
 
                 // The body is read but not used; the HTTP status is not checked.
-                var responseData = await response.Content.ReadAsStringAsync();
+                await response.Content.ReadAsStringAsync();
             }
             catch (System.Exception e) {
                 System.Console.WriteLine(e.Message);

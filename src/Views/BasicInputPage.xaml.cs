@@ -190,11 +190,10 @@ namespace ImmunoTox.Views
                 },
             };
 
-            Grid bottomRightGrid = bottomRowGrid;
             var index = 0;
             if (lab.Units.Count == 1)
             {
-                bottomRightGrid.Children.Add(new Label { Text = lab.Units[0].Name, TextColor=Constants.TextColor, VerticalOptions=LayoutOptions.Center, VerticalTextAlignment=TextAlignment.Center, HorizontalTextAlignment=TextAlignment.End });
+                bottomRowGrid.Children.Add(new Label { Text = lab.Units[0].Name, TextColor=Constants.TextColor, VerticalOptions=LayoutOptions.Center, VerticalTextAlignment=TextAlignment.Center, HorizontalTextAlignment=TextAlignment.End });
             }
             else if (lab.Units.Count > 1)
             {
@@ -217,7 +216,7 @@ namespace ImmunoTox.Views
                 // Attached after the loop so that setting SelectedIndex to the stored unit does
                 // not fire a save.
                 picker.SelectedIndexChanged += OnUnitChanged;
-                bottomRightGrid.Children.Add(picker);
+                bottomRowGrid.Children.Add(picker);
             }
 
             index = 0;
@@ -233,9 +232,8 @@ namespace ImmunoTox.Views
                 index++;
             }
             index = 0;
-            // bottomRightGrid is the same grid as bottomRowGrid, so the unit label or picker added
-            // above lands in column 2 after the two limit entries.
-            foreach (var child in bottomRightGrid.Children)
+            // The unit label or picker added above lands in column 2 after the two limit entries.
+            foreach (var child in bottomRowGrid.Children)
             {
                 Grid.SetColumn(child, index);
                 if (child is Entry entry)
@@ -248,7 +246,7 @@ namespace ImmunoTox.Views
             var expandableView = new Expandable.ExpandableView
             {
                 PrimaryView = topRowGrid,
-                SecondaryView = bottomRightGrid,
+                SecondaryView = bottomRowGrid,
                 IsExpanded = lab.LLN == null || lab.ULN == null || lab.Units.Count > 1 && lab.UnitId == 0,
             };
             expandableView.StatusChanged += ExpandableView_StatusChanged;

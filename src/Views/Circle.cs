@@ -32,7 +32,7 @@ namespace ImmunoTox.Views
             c.HeightRequest = value;
             c.WidthRequest = value;
             // Integer halving, so an odd diameter rounds down: 25 gives a radius of 12.
-            c.CornerRadius = (int) (value / 2);
+            c.CornerRadius = value / 2;
         }
     }
 }

@@ -129,11 +129,11 @@ namespace ImmunoTox.Views
                     // text.
                     Grid.SetColumn(arrow, 2);
                     header.Children.Add(arrow);
-                    StackLayout managementHeader = new StackLayout() 
+                    StackLayout managementArea = new StackLayout() 
                     {
                         Orientation = StackOrientation.Vertical
                     };
-                    managementHeader.Children.Add(new Label()
+                    managementArea.Children.Add(new Label()
                     {
                         FontSize = 16,
                         Text = "Management:",
@@ -141,7 +141,6 @@ namespace ImmunoTox.Views
                         FontFamily = "Inter-Bold",
                         FontAttributes = FontAttributes.Bold
                     });
-                    StackLayout managementArea = managementHeader;
                     foreach (Management management in grade.Managements)
                     {
                         managementArea.Children.Add(BuildChild(management.Text));
