@@ -116,7 +116,7 @@ public class GradeHeader : Grid
         }
 
         // Without a description, the grade text itself fills column 1 as the heading.
-        var label2 = new Label
+        var heading = new Label
         {
             FontSize = 24,
             Text = grade.Grade,
@@ -125,8 +125,8 @@ public class GradeHeader : Grid
             VerticalOptions = LayoutOptions.Center,
             HorizontalOptions = LayoutOptions.Fill
         };
-        SetColumn(label2, 1);
-        host.Children.Add(label2);
+        SetColumn(heading, 1);
+        host.Children.Add(heading);
     }
 
     /// <summary>

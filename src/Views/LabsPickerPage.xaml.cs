@@ -150,15 +150,15 @@ public partial class LabsPickerPage : ContentPage
     /// <summary>
     /// Each tick adds to, or removes from the SelectedLabs.
     /// </summary>
-    private void SetLabs(CheckBox checkBox, StackLayout label)
+    private void SetLabs(CheckBox checkBox, StackLayout row)
     {
         if (checkBox.IsChecked)
         {
-            SelectedLabs.Add(_Labs[label.StyleId]);
+            SelectedLabs.Add(_Labs[row.StyleId]);
         }
         else
         {
-            SelectedLabs.Remove(_Labs[label.StyleId]);
+            SelectedLabs.Remove(_Labs[row.StyleId]);
         }
     }
 }

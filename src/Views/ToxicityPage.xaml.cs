@@ -235,12 +235,12 @@ namespace ImmunoTox.Views
         /// </summary>
         private static View GetArrow(object sender, bool expanded)
         {
-            Grid expandable = (Grid)((ExpandableView)sender).PrimaryView;
-            foreach (var child in ((StackLayout)expandable.Children[0]).Children)
+            Grid header = (Grid)((ExpandableView)sender).PrimaryView;
+            foreach (var child in ((StackLayout)header.Children[0]).Children)
             {
                 child.BackgroundColor = expanded ? Constants.GradeExpandedColor : Constants.GradeCollapsedColor;
             }
-            return expandable.Children.Select(c => c as Label).FirstOrDefault(c => c != null && c.Text == "\uDB80\uDD40");
+            return header.Children.Select(c => c as Label).FirstOrDefault(c => c != null && c.Text == "\uDB80\uDD40");
         }
 
         /// <summary>
