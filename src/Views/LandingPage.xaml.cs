@@ -22,26 +22,26 @@ namespace ImmunoTox.Views
 
         async void EvaluateToxClicked(object sender, EventArgs e)
         {
-            // Menu item 4 is opened only when EvaluateToxClicked is attached to some element.
-            await RootPage.NavigateFromMenu(4, false);
+            // AddInputValue is opened only when EvaluateToxClicked is attached to some element.
+            await RootPage.NavigateFromMenu((int)MenuItemType.AddInputValue, false);
         }
 
         /// <summary>
-        /// The "Evaluate Toxicity" tile is wired to this handler, so it opens menu item 5.
+        /// The "Evaluate Toxicity" tile is wired to this handler, so it opens AddLabValue.
         /// </summary>
         async void EvaluateLabsClicked(object sender, EventArgs e)
         {
-            await RootPage.NavigateFromMenu(5, false);
+            await RootPage.NavigateFromMenu((int)MenuItemType.AddLabValue, false);
         }
 
         async void BrowseClicked(object sender, EventArgs e)
         {
-            await RootPage.NavigateFromMenu(1, false);
+            await RootPage.NavigateFromMenu((int)MenuItemType.BrowseToxicities, false);
         }
 
         async void MonitorPatientsClicked(object sender, EventArgs e)
         {
-            await RootPage.NavigateFromMenu(6, false);
+            await RootPage.NavigateFromMenu((int)MenuItemType.MonitorPatient, false);
         }
 
         void TapGestureRecognizer_Tapped(System.Object sender, System.EventArgs e)

@@ -31,29 +31,27 @@ namespace ImmunoTox.Views
 
         private async void HomeClicked(object sender, EventArgs e)
         {
-            await RootPage.NavigateFromMenu(0, false);
+            await RootPage.NavigateFromMenu((int)MenuItemType.Home, false);
         }
 
         private async void BrowseClicked(object sender, EventArgs e)
         {
-            await RootPage.NavigateFromMenu(1, false);
+            await RootPage.NavigateFromMenu((int)MenuItemType.Browse, false);
         }
 
         private async void AbbreviationseClicked(object sender, EventArgs e)
         {
-            await RootPage.NavigateFromMenu(2, false);
+            await RootPage.NavigateFromMenu((int)MenuItemType.Abbreviations, false);
         }
 
         private async void AboutClicked(object sender, EventArgs e)
         {
-            await RootPage.NavigateFromMenu(3, false);
+            await RootPage.NavigateFromMenu((int)MenuItemType.About, false);
         }
 
         private async void MonitorPatientsClicked(object sender, EventArgs e)
         {
-            // Index 6 is passed here while the other items use 0 to 3, so the number must match
-            // what MainPage.NavigateFromMenu expects for the monitor section.
-            await RootPage.NavigateFromMenu(6, false);
+            await RootPage.NavigateFromMenu((int)MenuItemType.Monitor, false);
         }
 
         protected override void OnAppearing()
